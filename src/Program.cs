@@ -73,9 +73,6 @@ namespace LOCALPOS
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            // SystemAware scales once at startup by the primary display DPI; moving to another
-            // monitor is bitmap-stretched.
-            Application.SetHighDpiMode(HighDpiMode.SystemAware);
         }
     }
 }

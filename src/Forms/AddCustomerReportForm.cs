@@ -66,7 +66,7 @@ namespace LOCALPOS.Forms
             // Only the UI culture of the thread is changed. Number formatting follows the culture
             // of the current thread, so money values are formatted with an explicit tr-TR culture
             // elsewhere in this form.
-            Thread.CurrentThread.CurrentUICulture = new CultureInfo("en_GB");
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-GB");
             this.BeautifyInputs();
         }
 
@@ -78,6 +78,18 @@ namespace LOCALPOS.Forms
         private void pbClearSearch_Click(object sender, EventArgs e)
         {
             this.rtbSearch.Texts = "";
+        }
+
+        /// <summary>
+        /// Filters the customer list by name or phone as the search text is typed.
+        /// </summary>
+        private void rtbSearch_TextChanged(object sender, EventArgs e)
+        {
+            if (dgvMain.DataSource is not DataTable dt)
+                return;
+
+            string pattern = string.Concat(rtbSearch.Texts.Trim().Select(c => c == '\'' ? "''" : "[]*%".IndexOf(c) >= 0 ? "[" + c + "]" : c.ToString()));
+            dt.DefaultView.RowFilter = pattern.Length == 0 ? "" : $"NAME LIKE '%{pattern}%' OR PHONE LIKE '%{pattern}%'";
         }
 
         private async void AddCustomerReportForm_Load(object sender, EventArgs e)
@@ -185,13 +197,14 @@ namespace LOCALPOS.Forms
                 ORDER BY C.ID
                 """;
 
-            await using (SQLiteConnection con = await DbHelper.OpenAsync(settings.Sql.ConnectionString()))
+            using (SQLiteConnection con = await DbHelper.OpenAsync(settings.Sql.ConnectionString()))
             {
                 SQLiteDataAdapter da = new SQLiteDataAdapter(qry, con);
                 DataTable dt = new DataTable();
                 da.Fill(dt);
 
                 dgvMain.DataSource = dt;
+                rtbSearch_TextChanged(rtbSearch, EventArgs.Empty);
 
                 dgvMain.ClearSelection();
             }
@@ -204,7 +217,7 @@ namespace LOCALPOS.Forms
                 return false;
 
             SettingType settings = Setting.Get();
-            await using (SQLiteConnection con = await DbHelper.OpenAsync(settings.Sql.ConnectionString()))
+            using (SQLiteConnection con = await DbHelper.OpenAsync(settings.Sql.ConnectionString()))
             {
                 try
                 {
@@ -286,7 +299,7 @@ namespace LOCALPOS.Forms
                     ORDER BY FU.CREATEDATE DESC, FL.ID DESC
                     """;
 
-                await using (SQLiteConnection conn = await DbHelper.OpenAsync(settings.Sql.ConnectionString()))
+                using (SQLiteConnection conn = await DbHelper.OpenAsync(settings.Sql.ConnectionString()))
                 {
                     SQLiteDataAdapter da = new SQLiteDataAdapter(qry, conn);
                     // Convert.ToInt32 throws on a non-numeric ID. The ID comes from the hidden ID
@@ -340,8 +353,10 @@ namespace LOCALPOS.Forms
         }
 
         /// <summary>
-        /// Tries tr-TR first, so "1.234,50" parses as 1234.50. If that fails, it removes the dots,
-        /// turns commas into dots and parses as invariant.
+        /// Text without a comma is what tbPrice_KeyPress leaves when the user types (a comma
+        /// becomes the decimal dot), so "150.50" parses as 150.50. Text with a comma, such as the
+        /// prefilled tr-TR amount, tries tr-TR first, so "1.234,50" parses as 1234.50. If that
+        /// fails, it removes the dots, turns commas into dots and parses as invariant.
         /// </summary>
         private bool TryParseAmount(string text, out decimal amount)
         {
@@ -352,6 +367,8 @@ namespace LOCALPOS.Forms
             // Spaces are removed before parsing, so a value with spaces inside (such as "1 234")
             // is read as one number.
             string normalized = text.Trim().Replace(" ", "");
+            if (normalized.IndexOf(',') < 0)
+                return decimal.TryParse(normalized, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out amount);
             if (decimal.TryParse(normalized, System.Globalization.NumberStyles.Any, new System.Globalization.CultureInfo("tr-TR"), out amount))
                 return true;
 
@@ -595,8 +612,8 @@ namespace LOCALPOS.Forms
                 ORDER BY FU.CREATEDATE ASC, FL.ID ASC
                 """;
 
-            await using SQLiteConnection conn = await DbHelper.OpenAsync(Setting.Get().Sql.ConnectionString());
-            await using var trn = conn.BeginTransaction();
+            using SQLiteConnection conn = await DbHelper.OpenAsync(Setting.Get().Sql.ConnectionString());
+            using var trn = conn.BeginTransaction();
 
             // Reads the open type-2 lines for this customer, oldest fiche first and then lowest
             // line ID, inside the same transaction as the updates. Payments are applied in this
@@ -611,7 +628,7 @@ namespace LOCALPOS.Forms
             // the panel and reloads both grids so they match the database again.
             if (debtLines.Count == 0)
             {
-                await trn.RollbackAsync();
+                trn.Rollback();
                 MessageBox.Show("Tahsil edilecek acik borc kalemi bulunamadi.", "BILGI", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 pnlTakeMoney.Visible = false;
                 isTakeMoney = false;
@@ -654,7 +671,7 @@ namespace LOCALPOS.Forms
 
             // All line updates are committed together. If any update throws before this point, the
             // transaction is disposed without a commit and no partial payment is kept.
-            await trn.CommitAsync();
+            trn.Commit();
 
             // Remaining debt is worked out from the grid total taken before the payment, not read
             // back from the database. Example: 230.00 open minus 150.00 paid prints 80.00 as the
@@ -1175,6 +1192,7 @@ namespace LOCALPOS.Forms
             rtbSearch.TabIndex = 85;
             rtbSearch.Texts = "";
             rtbSearch.UnderlinedStyle = false;
+            rtbSearch._TextChanged += rtbSearch_TextChanged;
             // 
             // pnlDetails
             // 

@@ -15,6 +15,7 @@ using FastMember;
 using System.Data;
 using System.Globalization;
 using ClosedXML.Excel;
+using Settings = LOCALPOS.Helpers.Settings;
 
 namespace LOCALPOS.Forms
 {
@@ -73,7 +74,7 @@ namespace LOCALPOS.Forms
         /// </summary>
         private async Task<int> FindUnitID(string cName)
         {
-            await using var conn = await DbHelper.OpenAsync(Settings.Setting.Get().Sql.ConnectionString());
+            using var conn = await DbHelper.OpenAsync(Settings.Setting.Get().Sql.ConnectionString());
             string sorgu = "SELECT ID FROM UNITS WHERE NAME = @NAME LIMIT 1";
             return await conn.ExecuteScalarAsync<int>(sorgu, new { NAME = cName ?? "ADET" });
         }
@@ -85,7 +86,7 @@ namespace LOCALPOS.Forms
         /// </summary>
         private async Task<int> FindCategoryID(string? categoryName = null)
         {
-            await using var conn = await DbHelper.OpenAsync(Settings.Setting.Get().Sql.ConnectionString());
+            using var conn = await DbHelper.OpenAsync(Settings.Setting.Get().Sql.ConnectionString());
 
             if (!string.IsNullOrWhiteSpace(categoryName))
             {
@@ -106,7 +107,7 @@ namespace LOCALPOS.Forms
         /// </summary>
         private async Task<int> FindBranchID()
         {
-            await using var conn = await DbHelper.OpenAsync(Settings.Setting.Get().Sql.ConnectionString());
+            using var conn = await DbHelper.OpenAsync(Settings.Setting.Get().Sql.ConnectionString());
             string sorgu = "SELECT ID FROM BRANCHES WHERE NAME = 'MERKEZ' LIMIT 1";
             var id = await conn.ExecuteScalarAsync<int?>(sorgu);
             return id ?? 1;
@@ -216,7 +217,7 @@ namespace LOCALPOS.Forms
             pbar.Visible = true;
             pbar.Value = 0;
 
-            await using var conn = await DbHelper.OpenAsync(setting.Sql.ConnectionString());
+            using var conn = await DbHelper.OpenAsync(setting.Sql.ConnectionString());
 
             using var trn = conn.BeginTransaction();
             try

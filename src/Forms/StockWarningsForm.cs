@@ -227,7 +227,7 @@ namespace LOCALPOS.Forms
 
             try
             {
-                await using SQLiteConnection db = await DbHelper.OpenAsync(connStr);
+                using SQLiteConnection db = await DbHelper.OpenAsync(connStr);
 
                 // 1) Kritik stok: stok, kritik esik degerine esit veya altindaki urunler
                 SQLiteDataAdapter ada = new SQLiteDataAdapter(
