@@ -137,6 +137,8 @@ namespace LOCALPOS.Forms
             hostedPage?.Close();
             hostedPage = page;
             page.TopLevel = false;
+            // A hosted page fills the panel; left to size itself, Mono never paints it.
+            page.AutoSize = false;
             page.FormBorderStyle = FormBorderStyle.None;
             page.Dock = DockStyle.Fill;
             pnlContent.Controls.Add(page);
