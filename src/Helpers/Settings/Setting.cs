@@ -14,7 +14,7 @@ namespace LOCALPOS.Helpers.Settings
         public string ConnectionString()
         {
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, DatabasePath);
-            return $"Data Source={path};Foreign Keys=True;";
+            return $"Data Source={path};";
         }
     }
 
