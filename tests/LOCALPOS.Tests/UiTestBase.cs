@@ -99,8 +99,7 @@ namespace LOCALPOS.Tests
             {
                 string text = (string)form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(form);
                 Messages.Add(form.Text + ": " + text);
-                DialogResult result = form.Controls.OfType<Button>().Any(b => b.DialogResult == Answer) ? Answer : DialogResult.OK;
-                form.DialogResult = result;
+                form.DialogResult = Answer;
             }
         }
 
