@@ -24,6 +24,7 @@ namespace LOCALPOS.Tests
         protected readonly string Folder = Path.Combine(Path.GetTempPath(), "localpos-tests", Guid.NewGuid().ToString("N"));
         protected readonly List<string> Messages = new List<string>();
         protected DialogResult Answer = DialogResult.Yes;
+        protected string DialogFileName;
 
         protected UiTestBase()
         {
@@ -61,7 +62,7 @@ namespace LOCALPOS.Tests
 
         /// <summary>
         /// Runs body on the UI thread, pumping messages until it ends; a timer answers every message
-        /// box with Answer and keeps its text.
+        /// box with Answer and keeps its text, and every file dialog with DialogFileName.
         /// </summary>
         protected void RunUi(Func<Task> body)
         {
@@ -95,6 +96,13 @@ namespace LOCALPOS.Tests
 
         private void AnswerMessageBoxes()
         {
+            // A save or open dialog gets DialogFileName typed in and its Save/Open button pressed.
+            foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "DialogForm").ToList())
+            {
+                dialog.Controls.OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = DialogFileName;
+                dialog.Controls.OfType<Button>().Single(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+            }
+
             foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
             {
                 string text = (string)form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(form);
