@@ -33,6 +33,7 @@ namespace LOCALPOS.Tests
                     try { context = await listener.GetContextAsync(); }
                     catch { return; }
                     byte[] bytes = Encoding.UTF8.GetBytes(body);
+                    context.Response.KeepAlive = false;
                     context.Response.ContentType = "text/plain; charset=utf-8";
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();
