@@ -129,13 +129,12 @@ namespace LOCALPOS
             // 
             // lblTitle
             // 
-            lblTitle.Font = new Font("Segoe UI", 18F, FontStyle.Bold);
+            lblTitle.AutoSize = true;
+            lblTitle.Font = new Font("Segoe UI", 16F, FontStyle.Bold);
             lblTitle.ForeColor = Color.White;
-            lblTitle.Location = new Point(40, 145);
+            lblTitle.Location = new Point(60, 150);
             lblTitle.Name = "lblTitle";
-            lblTitle.Size = new Size(300, 40);
             lblTitle.Text = "KULLANICI GİRİŞİ";
-            lblTitle.TextAlign = ContentAlignment.MiddleCenter;
             // 
             // rtbUserName
             // 
