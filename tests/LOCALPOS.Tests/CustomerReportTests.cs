@@ -155,6 +155,30 @@ INSERT INTO FICHELINES(FICHEREF, BARCODE, QUANTITY, TOTALPRICE, PAYEDAMOUNT) VAL
         }
 
         [Fact]
+        public void ExcelButtonSavesTheLinesWithBothTotalRows()
+        {
+            string file = System.IO.Path.Combine(Folder, "cari.xlsx");
+            RunUi(async () =>
+            {
+                AddCustomerReportForm form = await Open();
+                await form.RefreshDetails("1");
+                DialogFileName = file;
+                Get<Button>(form, "btnExcel").PerformClick();
+                await Until(() => Messages.Count == 1);
+            });
+            Assert.Contains("basariyla kaydedildi", Messages[0]);
+            using (var workbook = new ClosedXML.Excel.XLWorkbook(file))
+            {
+                var sheet = workbook.Worksheet(1);
+                Assert.Equal(130d, sheet.Cell(2, 4).GetDouble());
+                Assert.Equal("TOPLAM ALISVERIS:", sheet.Cell(4, 3).GetString());
+                Assert.Equal(230d, sheet.Cell(4, 4).GetDouble());
+                Assert.Equal("TOPLAM KALAN BORC:", sheet.Cell(5, 3).GetString());
+                Assert.Equal(230d, sheet.Cell(5, 6).GetDouble());
+            }
+        }
+
+        [Fact]
         public void CustomerWithFichesCannotBeDeletedAndOneWithoutIs()
         {
             RunUi(async () =>
