@@ -390,8 +390,11 @@ namespace LOCALPOS.Forms
 
         private string GetCurrentCustomerName()
         {
-            if (dgvMain.CurrentRow != null && dgvMain.CurrentRow.Cells["NAME"].Value != null)
-                return dgvMain.CurrentRow.Cells["NAME"].Value.ToString() ?? "";
+            // The name is taken from the customer of the open details (CID), not from the current
+            // row, which a reload of the list moves to the first customer.
+            DataRow row = (dgvMain.DataSource as DataTable)?.Rows.Cast<DataRow>().FirstOrDefault(r => r["ID"].ToString() == CID);
+            if (row != null && row["NAME"] != DBNull.Value)
+                return row["NAME"].ToString() ?? "";
 
             return "";
         }
@@ -638,6 +641,20 @@ namespace LOCALPOS.Forms
                 return null;
             }
 
+            // The open debt is taken again from these lines, so a payment larger than what is still
+            // open in the database is refused, as above, and the new balance below matches it.
+            totalDebt = decimal.Round(debtLines.Sum(l => l.TOTALPRICE - l.PAYEDAMOUNT), 2, MidpointRounding.AwayFromZero);
+            if (payAmount > totalDebt)
+            {
+                trn.Rollback();
+                MessageBox.Show($"Toplam kalan borctan ({totalDebt.ToString("N2")} TL) daha fazla tahsilat yapilamaz.", "UYARI", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                tbPrice.Text = totalDebt.ToString("N2", new System.Globalization.CultureInfo("tr-TR"));
+                tbPrice.SelectAll();
+                await RefreshDetails(CID);
+                RefreshMainDataGrid();
+                return null;
+            }
+
             // Settles the oldest lines first. Example: a payment of 150 against open lines of 100
             // and 80 pays the first in full (100), puts 50 on the second, and leaves 30 open on
             // it.
@@ -673,9 +690,8 @@ namespace LOCALPOS.Forms
             // transaction is disposed without a commit and no partial payment is kept.
             trn.Commit();
 
-            // Remaining debt is worked out from the grid total taken before the payment, not read
-            // back from the database. Example: 230.00 open minus 150.00 paid prints 80.00 as the
-            // new balance.
+            // Remaining debt is worked out from the open lines read in the transaction above.
+            // Example: 230.00 open minus 150.00 paid prints 80.00 as the new balance.
             decimal updatedRemainingDebt = decimal.Round(totalDebt - payAmount, 2, MidpointRounding.AwayFromZero);
             var receipt = new TahsilatReceiptInfo
             {

@@ -230,7 +230,7 @@ namespace LOCALPOS.Forms
                 using SQLiteConnection db = await DbHelper.OpenAsync(connStr);
 
                 // 1) Kritik stok: stok, kritik esik degerine esit veya altindaki urunler
-                SQLiteDataAdapter ada = new SQLiteDataAdapter(
+                using SQLiteDataAdapter ada = new SQLiteDataAdapter(
                     @"SELECT
     P.ID AS No,
     P.BARCODE AS Barkod,
@@ -269,7 +269,7 @@ ORDER BY P.NAME", db);
                 dgvCritical.ClearSelection();
 
                 // 2) Son kullanma tarihi gecmis urunler
-                SQLiteDataAdapter adaExpired = new SQLiteDataAdapter(
+                using SQLiteDataAdapter adaExpired = new SQLiteDataAdapter(
                     @"SELECT
     P.ID AS No,
     P.BARCODE AS Barkod,

@@ -28,16 +28,33 @@ namespace LOCALPOS.Helpers
         public static SQLiteConnection OpenOptimized(string connectionString)
         {
             var conn = new SQLiteConnection(connectionString);
-            conn.Open();
-            conn.ApplyPragmas();
+            try
+            {
+                conn.Open();
+                conn.ApplyPragmas();
+            }
+            catch
+            {
+                // A failed open or PRAGMA (a busy database, say) must not leave the file handle open.
+                conn.Dispose();
+                throw;
+            }
             return conn;
         }
 
         public static async Task<SQLiteConnection> OpenOptimizedAsync(string connectionString)
         {
             var conn = new SQLiteConnection(connectionString);
-            await conn.OpenAsync().ConfigureAwait(false);
-            await conn.ApplyPragmasAsync().ConfigureAwait(false);
+            try
+            {
+                await conn.OpenAsync().ConfigureAwait(false);
+                await conn.ApplyPragmasAsync().ConfigureAwait(false);
+            }
+            catch
+            {
+                conn.Dispose();
+                throw;
+            }
             return conn;
         }
 

@@ -123,6 +123,56 @@ INSERT INTO FICHELINES(FICHEREF, BARCODE, QUANTITY, TOTALPRICE, PAYEDAMOUNT) VAL
         }
 
         [Fact]
+        public void SecondReceiptPaymentAfterTheReloadStillNamesTheCustomerOfTheDetails()
+        {
+            using (var conn = DbHelper.OpenAsync(ConnectionString).Result)
+                conn.Execute("INSERT INTO FICHES(FICHEREF, FICHETYPE, CUSTOMERID, CREATEDATE) VALUES('F4', 2, 2, '2026-03-01 10:00:00'); INSERT INTO FICHELINES(FICHEREF, BARCODE, QUANTITY, TOTALPRICE, PAYEDAMOUNT) VALUES('F4', '444', 1, 40, 0);");
+            RunUi(async () =>
+            {
+                AddCustomerReportForm form = await Open();
+                DataGridView grid = Get<DataGridView>(form, "dgvMain");
+                grid.CurrentCell = grid.Rows[1].Cells["NAME"];
+                Call(form, "dgvMain_CellDoubleClick", grid, new DataGridViewCellEventArgs(1, 1));
+                await Until(() => Get<Panel>(form, "pnlDetails").Visible);
+                foreach (int paid in new[] { 1, 2 })
+                {
+                    Get<Button>(form, "btnTakeMoney").PerformClick();
+                    Get<TextBox>(form, "tbPrice").Text = "10";
+                    Get<Button>(form, "btnPrintReceipt").PerformClick();
+                    await Until(() => Messages.Count == 3 * paid && Convert.ToDecimal(grid.Rows[1].Cells["DEPTH"].Value) == 40 - 10 * paid);
+                }
+            });
+            Assert.Contains("Ayşe Kaya carisinden", Messages[0]);
+            Assert.Contains("Ayşe Kaya carisinden", Messages[3]);
+        }
+
+        [Fact]
+        public void PaymentAboveWhatTheDatabaseStillHasOpenIsRefused()
+        {
+            RunUi(async () =>
+            {
+                AddCustomerReportForm form = await Open();
+                await form.RefreshDetails("1");
+                Get<Button>(form, "btnTakeMoney").PerformClick();
+                // Another till settles the 100 line while this panel still shows 230 open.
+                using (var conn = DbHelper.OpenAsync(ConnectionString).Result)
+                    conn.Execute("UPDATE FICHELINES SET PAYEDAMOUNT = 100 WHERE FICHEREF = 'F1'");
+                TextBox price = Get<TextBox>(form, "tbPrice");
+                price.Text = "150";
+                Get<Button>(form, "btnOK").PerformClick();
+                await Until(() => Messages.Count == 1 && Get<Label>(form, "lblTotalDebt").Text.Contains("130"));
+                Assert.Equal("130,00", price.Text);
+                Assert.Equal(new[] { 100m, 0m, 0m }, PaidAmounts());
+
+                Get<Button>(form, "btnOK").PerformClick();
+                await Until(() => Messages.Count == 2);
+            });
+            Assert.Contains("Toplam kalan borctan", Messages[0]);
+            Assert.Contains("tamamen kapatildi", Messages[1]);
+            Assert.Equal(new[] { 100m, 130m, 0m }, PaidAmounts());
+        }
+
+        [Fact]
         public void AmountsParseAsTypedAndAsShownInTurkish()
         {
             RunUi(() =>
