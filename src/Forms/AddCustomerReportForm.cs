@@ -764,7 +764,7 @@ namespace LOCALPOS.Forms
             await this.RefreshDetails(idValue ?? "0");
         }
 
-        public void btnApply_Click(object sender, EventArgs e)
+        public void btnTakeMoney_Click(object sender, EventArgs e)
         {
             if (CID == "0" || !pnlDetails.Visible)
             {
@@ -913,11 +913,8 @@ namespace LOCALPOS.Forms
                             decimal ddepth = Convert.ToDecimal(row.Cells["DDEPTH"].Value ?? 0);
                             decimal payed = Convert.ToDecimal(row.Cells["PAYEDAMOUNT"].Value ?? 0);
                             decimal remaining = ddepth - payed;
-                            // The totals are swapped by name: dataTotalShopping adds up remaining
-                            // amounts and goes to the remaining-debt row, while dataTotalDebt adds
-                            // up line totals and goes to the shopping row.
-                            dataTotalShopping += remaining;
-                            dataTotalDebt = dataTotalDebt + ddepth;
+                            dataTotalDebt += remaining;
+                            dataTotalShopping += ddepth;
 
                             worksheet.Cell(dataRow, 4).Value = ddepth;
                             worksheet.Cell(dataRow, 5).Value = payed;
@@ -934,14 +931,14 @@ namespace LOCALPOS.Forms
                         // The two total rows are written just below the last data row.
                         worksheet.Cell(dataRow, 3).Value = "TOPLAM ALISVERIS:";
                         worksheet.Cell(dataRow, 3).Style.Font.Bold = true;
-                        worksheet.Cell(dataRow, 4).Value = dataTotalDebt;
+                        worksheet.Cell(dataRow, 4).Value = dataTotalShopping;
                         worksheet.Cell(dataRow, 4).Style.Font.Bold = true;
                         worksheet.Cell(dataRow, 4).Style.NumberFormat.Format = "#,##0.00";
                         dataRow++;
 
                         worksheet.Cell(dataRow, 3).Value = "TOPLAM KALAN BORC:";
                         worksheet.Cell(dataRow, 3).Style.Font.Bold = true;
-                        worksheet.Cell(dataRow, 6).Value = dataTotalShopping;
+                        worksheet.Cell(dataRow, 6).Value = dataTotalDebt;
                         worksheet.Cell(dataRow, 6).Style.Font.Bold = true;
                         worksheet.Cell(dataRow, 6).Style.NumberFormat.Format = "#,##0.00";
 
@@ -1328,7 +1325,7 @@ namespace LOCALPOS.Forms
             btnTakeMoney.TabIndex = 96;
             btnTakeMoney.Text = "TAHSİLAT";
             btnTakeMoney.UseVisualStyleBackColor = false;
-            btnTakeMoney.Click += btnApply_Click;
+            btnTakeMoney.Click += btnTakeMoney_Click;
             // 
             // dgvDetails
             // 

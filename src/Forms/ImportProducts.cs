@@ -72,11 +72,11 @@ namespace LOCALPOS.Forms
         /// ExecuteScalarAsync&lt;int&gt; returns 0 when no row matches, so callers get 0 rather
         /// than an exception.
         /// </summary>
-        private async Task<int> FindUnitID(string cName)
+        private async Task<int> FindUnitID(string unitName)
         {
             using var conn = await DbHelper.OpenAsync(Settings.Setting.Get().Sql.ConnectionString());
             string sorgu = "SELECT ID FROM UNITS WHERE NAME = @NAME LIMIT 1";
-            return await conn.ExecuteScalarAsync<int>(sorgu, new { NAME = cName ?? "ADET" });
+            return await conn.ExecuteScalarAsync<int>(sorgu, new { NAME = unitName ?? "ADET" });
         }
 
         /// <summary>
